@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class LogoAnimations : MonoBehaviour
+{
+    public Transform Point1;
+    public float Speed;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        Time.timeScale = 1f;
+
+        // Runs once, mixing a world position with local positions; with Speed between 0 and 1, the
+        // logo moves that fraction toward Point1.
+        transform.position = Vector3.Slerp(transform.localPosition, Point1.localPosition, Speed);
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        
+    }
+}
