@@ -174,6 +174,7 @@ public class ADController : MonoBehaviour
         // appears.
         if (Advertisement.IsReady(zone))
         {
+            StartCoroutine(WaitForAd());
             Advertisement.Show(zone, options);
         }
     }

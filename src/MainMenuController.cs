@@ -98,11 +98,13 @@ public class MainMenuController : MonoBehaviour {
 
         ShowMainMenu();
 
-        // While "IsFirstTime" reads 0 (which is also the case when it is unset), the saved volume
-        // is set to full before it is loaded into the slider.
+        // On the first run ("IsFirstTime" reads 0, which is also the case when it is unset), the
+        // saved volume is set to full before it is loaded into the slider, and the flag is set so
+        // that later runs keep the saved volume.
         if (PlayerPrefs.GetInt("IsFirstTime") == 0)
         {
             PlayerPrefs.SetFloat("Volume", 1);
+            PlayerPrefs.SetInt("IsFirstTime", 1);
         }
 
         
