@@ -114,6 +114,10 @@ public static class Scenes
             Add<Text>("Lock", level).text = "locked";
         }
         menu.Levels = new List<GameObject>();
+        menu.CarRims = new Material[0];
+        menu.CarBody = new Material[0];
+        menu.NeonLights = new ParticleSystem[0];
+        menu.PlayerSmokeColor = new Color[0];
         menu.FaderImage = Add<Image>("FaderImage", canvas);
 
         LogoAnimations logo = Thing("Logo", new Vector3(0, 4, 0)).AddComponent<LogoAnimations>();

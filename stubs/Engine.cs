@@ -49,7 +49,7 @@ namespace UnityEngine
             Advertisements.Advertisement.Reset();
         }
 
-        public static void Print(string line)
+        internal static void Print(string line)
         {
             Printed.Add(line);
             Console.WriteLine(line);
@@ -194,7 +194,7 @@ namespace UnityEngine
 
         public bool Ready()
         {
-            if (wait is WaitForSeconds seconds)
+            if (wait is WaitForSeconds)
             {
                 return Engine.Now >= due;
             }

@@ -28,8 +28,6 @@ namespace UnityEngine
 
         public override int GetHashCode() => base.GetHashCode();
 
-        public override string ToString() => name;
-
         public static T FindObjectOfType<T>() where T : Object
         {
             foreach (GameObject go in Engine.Objects)
