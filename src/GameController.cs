@@ -116,8 +116,9 @@ public class GameController : MonoBehaviour
     {
         Time.timeScale = 0;
         AudioListener.pause = true;
-        // Sets the next level as requested before showing the ad.
-        PlayerPrefs.SetInt("LevelRequested", CurrentLevel + 1);
+        // Requests the next level before showing the ad, never past the last level nor below a
+        // level already requested, so replaying an earlier level keeps the progress.
+        PlayerPrefs.SetInt("LevelRequested", Mathf.Max(PlayerPrefs.GetInt("LevelRequested"), Mathf.Min(CurrentLevel + 1, MyLevels.Length - 1)));
 
         GameCompleteUi.SetActive(true);
         ADController.instance.ShowUnityAd();
@@ -137,7 +138,8 @@ public class GameController : MonoBehaviour
         PlayButtonSound();
 
         PauseUI.SetActive(true);
-        // The delay lets the button sound and the pause UI begin before time and audio stop.
+        // The delay lets the button sound and the pause UI begin before time and audio stop;
+        // Resume and MainMenu cancel it when pressed within the delay.
         Invoke("Pausing", 0.2f);
     }
 
@@ -149,6 +151,7 @@ public class GameController : MonoBehaviour
 
     public void Resume()
     {
+        CancelInvoke("Pausing");
         Time.timeScale = 1;
         AudioListener.pause = false;
         PlayButtonSound();
@@ -184,6 +187,7 @@ public class GameController : MonoBehaviour
 
     public void MainMenu()
     {
+        CancelInvoke("Pausing");
         Time.timeScale = 1;
 
         AudioListener.pause = false;
@@ -215,9 +219,9 @@ public class GameController : MonoBehaviour
         PlayButtonSound();
 
         PlayerPrefs.SetInt("IsMenu", 0);
-        // Moves to the next level with no upper bound check; Awake indexes the arrays with this
-        // value.
-        PlayerPrefs.SetInt("Level", PlayerPrefs.GetInt("Level") + 1);
+        // Moves to the next level; from the last level it plays the last level again, as Awake
+        // indexes the arrays with this value.
+        PlayerPrefs.SetInt("Level", Mathf.Min(PlayerPrefs.GetInt("Level") + 1, MyLevels.Length - 1));
 
         GameOverUI.SetActive(false);
         GameCompleteUi.SetActive(false);

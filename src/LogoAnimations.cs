@@ -10,9 +10,9 @@ public class LogoAnimations : MonoBehaviour
     {
         Time.timeScale = 1f;
 
-        // Runs once, mixing a world position with local positions; with Speed between 0 and 1, the
-        // logo moves that fraction toward Point1.
-        transform.position = Vector3.Slerp(transform.localPosition, Point1.localPosition, Speed);
+        // Runs once, in world positions; with Speed between 0 and 1, the logo moves that fraction
+        // toward Point1.
+        transform.position = Vector3.Slerp(transform.position, Point1.position, Speed);
     }
 
     // Update is called once per frame

@@ -185,7 +185,7 @@ public class MainMenuController : MonoBehaviour {
 
     public void SetCurrentPlayerImage(int CurrentPlayer)
     {
-        CurrentPlayerImage.sprite = PlayerImages[this.CurrentPlayer];
+        CurrentPlayerImage.sprite = PlayerImages[CurrentPlayer];
 
     }
 
@@ -545,6 +545,8 @@ public class MainMenuController : MonoBehaviour {
         PlayButtonSound();
         HideNotEnoughPanel();
 
+        // A level ad that was skipped or failed leaves IslevelReward set; this ad pays cash.
+        IslevelReward = false;
         ADController.instance.ShowUnityAd("rewardedVideo");
     }
 

@@ -194,6 +194,12 @@ namespace UnityEngine
             Engine.Invokes.Add(new Delayed { Owner = this, Method = method, Due = Engine.Now + time });
         }
 
+        /// <summary>Drops this behaviour's pending Invokes of that method.</summary>
+        public void CancelInvoke(string methodName)
+        {
+            Engine.Invokes.RemoveAll(d => d.Owner == this && d.Method.Name == methodName);
+        }
+
         public static void print(object message) => Debug.Log(message);
     }
 
@@ -299,6 +305,10 @@ namespace UnityEngine
     public static class Mathf
     {
         public static float Lerp(float a, float b, float t) => a + (b - a) * Math.Clamp(t, 0f, 1f);
+
+        public static int Min(int a, int b) => Math.Min(a, b);
+
+        public static int Max(int a, int b) => Math.Max(a, b);
     }
 
     public class AudioSource : Component

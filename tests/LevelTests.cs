@@ -60,6 +60,15 @@ public class LevelTests : GameTest
         Assert.Equal(1, Time.timeScale);
         Assert.False(AudioListener.pause);
         Assert.False(Game.PauseUI.activeSelf);
+
+        Game.Pause();
+        Game.Resume();
+        Frames(15);
+        Assert.Equal(1, Time.timeScale);
+        Game.Pause();
+        Game.MainMenu();
+        Frames(15);
+        Assert.False(AudioListener.pause);
     }
 
     [Fact]
@@ -103,8 +112,12 @@ public class LevelTests : GameTest
         Click("GameController.NextLevel");
         Assert.Equal(1, PlayerPrefs.GetInt("Level"));
         Assert.Equal(1, Game.CurrentLevel);
+        Click("GameController.NextLevel");
+        Click("GameController.NextLevel");
+        Assert.Equal(2, Game.CurrentLevel);
 
         Click("GameController.LoadEndFunction GameComplete 0");
+        Assert.Equal(2, PlayerPrefs.GetInt("LevelRequested"));
         Game.MainMenu();
         Assert.Equal(1, PlayerPrefs.GetInt("IsMenu"));
         Assert.True(Ads.LoadingPanel.activeSelf);
@@ -112,6 +125,9 @@ public class LevelTests : GameTest
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
         Click("MainMenuController.PlayButton");
         Assert.False(Locked(2));
+        Click("MainMenuController.LoadLevel 1");
+        Click("GameController.LoadEndFunction GameComplete 0");
+        Assert.Equal(2, PlayerPrefs.GetInt("LevelRequested"));
     }
 
     [Fact]

@@ -185,6 +185,9 @@ public class MenuTests : GameTest
         Click("MainMenuController.UnlockLevelReward");
         Assert.Equal(2, PlayerPrefs.GetInt("LevelRequested"));
         Assert.False(Locked(2));
+        Click("ad Skipped");
+        Click("MainMenuController.UnlockLevelReward");
+        Click("ad Finished");
         Click("MainMenuController.NotEnough_ShowVideo");
         Assert.Equal(100, PlayerPrefs.GetInt("PlayerCash"));
     }
