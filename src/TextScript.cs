@@ -22,7 +22,7 @@ public class TextScript : MonoBehaviour {
 
         // The text set in the editor is captured and then cleared, so it can be revealed one
         // character per DelayOfText seconds.
-        TextCharacters = WrittenText.text.ToString().ToCharArray();
+        TextCharacters = WrittenText.text.ToCharArray();
         WrittenText.text = string.Empty;
 
         TextCounter = 0;
@@ -38,7 +38,7 @@ public class TextScript : MonoBehaviour {
         if (TextCounter < TextCharacters.Length)
         {
             AudioSource.PlayOneShot(TypingSound);
-            WrittenText.text = WrittenText.text + string.Empty + TextCharacters[TextCounter].ToString();
+            WrittenText.text = WrittenText.text + TextCharacters[TextCounter];
             yield return new WaitForSeconds(DelayOfText);
 
             TextCounter++;
