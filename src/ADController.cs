@@ -213,7 +213,7 @@ public class ADController : MonoBehaviour
                         int RequestLevel = PlayerPrefs.GetInt("LevelRequested") + 1;
                         if (RequestLevel < MainController.Levels.Count)
                         {
-                            PlayerPrefs.SetInt("LevelRequested", PlayerPrefs.GetInt("LevelRequested")+1);
+                            PlayerPrefs.SetInt("LevelRequested", RequestLevel);
                         }
                         MainController.UpdateLevelStatus();
                         // Clears the flag so the next finished ad pays cash again.
